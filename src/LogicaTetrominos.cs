@@ -178,6 +178,7 @@ public class LogicaTetrominos : MonoBehaviour
 
         Puntaje += 100;
         Lineas = Lineas + 1;
+        AumentarNivelDificultad();
         Debug.Log("Puntaje: " + Puntaje + " Lineas: " + Lineas);
 
         return true;
@@ -210,8 +211,9 @@ public class LogicaTetrominos : MonoBehaviour
     }
 
     /// <summary>
-    /// The level changes only when the line total hits one of these exact values; the gaps grow by
-    /// one each level, 3, 7, 12 and so on.
+    /// The level changes when the line total reaches one of these values; the gaps grow by one each
+    /// level, 3, 7, 12 and so on. It runs for each line counted, so a landing that clears several
+    /// rows passes every total.
     /// </summary>
     private void AumentarNivelDificultad()
     {
