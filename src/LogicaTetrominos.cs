@@ -124,6 +124,7 @@ public class LogicaTetrominos : MonoBehaviour
                 Lineas = 0;
                 tiempoCaida = 0.8f;
                 NivelDificultad = 0;
+                grid = new Transform[ancho, alto];
                 SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
             }
         }
